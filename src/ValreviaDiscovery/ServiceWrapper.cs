@@ -13,6 +13,7 @@ namespace ValreviaDiscovery
         {
             EndpointAddress address = new EndpointAddress("net.tcp://" + valueA + ":" + valueB + "/" + typeof(T).Name.Substring(1));
             ChannelFactory<T> factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None), address);
+            KnownTypesBehavior.Apply(factory.Endpoint.Contract);
             Channel = factory.CreateChannel();
         }
 
