@@ -53,8 +53,8 @@ namespace KFdParamBD
         }
 
         /// <summary>
-        /// Retries once after a communication or timeout failure. The update may already have been
-        /// applied before the failure, so the retry can apply it twice.
+        /// Never retries, because the update may already have been applied before the failure: a
+        /// communication or timeout failure reconnects for the next call and is reported.
         /// </summary>
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
         {
@@ -76,25 +76,13 @@ namespace KFdParamBD
             }
             catch (System.ServiceModel.CommunicationException Ex)
             {
-                // The retry sits outside any try block, so a second failure reaches the caller as
-                // a raw .NET exception.
                 InicializaServer();
-                object obj = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (obj == null)
-                {
-                    return DBNull.Value;
-                }
-                return obj;
+                throw new COMException(Ex.Message);
             }
             catch (TimeoutException ex)
             {
                 InicializaServer();
-                object obj = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (obj == null)
-                {
-                    return DBNull.Value;
-                }
-                return obj;
+                throw new COMException(ex.GetType().FullName + Message);
             }
             catch (Exception ex)
             {
@@ -507,8 +495,8 @@ namespace KFdParamBD
         }
 
         /// <summary>
-        /// Retries the SQL after reconnecting, so a statement may run twice if the first attempt
-        /// reached the server.
+        /// Never retries, because the statement may already have run before the failure: a
+        /// communication or timeout failure reconnects for the next call and is reported.
         /// </summary>
         public int EjecutarSQL(object pDataIN, out object pDataOUT, out string pStError)
         {
@@ -527,20 +515,12 @@ namespace KFdParamBD
             catch (System.ServiceModel.CommunicationException Ex)
             {
                 InicializaServer();
-                object[] lODatIn = ((object[])(pDataIN));
-                object[] lODatOut;
-                int liRes = com.EjecutarSQL(lODatIn, out lODatOut, out pStError);
-                pDataOUT = lODatOut;
-                return liRes;
+                throw new COMException(Ex.GetType().FullName + "  " + Message);
             }
             catch (TimeoutException ex)
             {
                 InicializaServer();
-                object[] lODatIn = ((object[])(pDataIN));
-                object[] lODatOut;
-                int liRes = com.EjecutarSQL(lODatIn, out lODatOut, out pStError);
-                pDataOUT = lODatOut;
-                return liRes;
+                throw new COMException(ex.GetType().FullName + "  " + Message);
             }
             catch (Exception ex)
             {
@@ -560,12 +540,13 @@ namespace KFdParamBD
         string g_valueA;
         string g_valueB;
         /// <summary>
-        /// Replaces com without closing the previous channel.
+        /// Aborts the previous channel, which may be faulted, and replaces com.
         /// </summary>
         public void Set_Appserver(string valueA, string valueB)
         {
             g_valueA = valueA;
             g_valueB = valueB;
+            if (com != null) ((System.ServiceModel.IClientChannel)com).Abort();
             com = new ServiceWrapper<IKFdParamWCF>(valueA, valueB).Channel;
         }
 

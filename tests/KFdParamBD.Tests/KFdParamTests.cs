@@ -150,11 +150,14 @@ namespace KFdParamBD.Tests
             object dataOut;
             string error;
             Restart();
+            Assert.Throws<COMException>(() => param.EjecutarSQL(new object[] { "SELECT 1" }, out dataOut, out error));
             Assert.Equal(1, param.EjecutarSQL(new object[] { "SELECT 1" }, out dataOut, out error));
             Restart();
-            int recsOut;
+            int errorCount, recsOut;
             object parameters = DBNull.Value, ownerData = null;
-            Assert.Empty((object[])param.AS_GetRecords("Vacio", -1, out recsOut, 0, "", ref parameters, ref ownerData));
+            Assert.Throws<COMException>(() => param.AS_ApplyUpdates("NoReenviado", new object[] { "Ana" }, 0, out errorCount, ref ownerData));
+            Restart();
+            Assert.Empty((object[])param.AS_GetRecords("NoReenviado", -1, out recsOut, 0, "", ref parameters, ref ownerData));
             Restart();
             COMException lost = Assert.Throws<COMException>(() => param.Generic(DBNull.Value, out dataOut));
             Assert.Contains("El tiempo de inactividad ha sido superado", lost.Message);
