@@ -43,7 +43,7 @@ namespace KFdParamBD
         {
             // A fresh channel is needed because the contract requires a session, and a faulted
             // channel cannot be reused.
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_host, g_port);
             // g_data_in is only set by an earlier ProgramLogin call. Reconnecting before any login
             // passes null and the cast inside ProgramLogin fails.
             if (this.ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
@@ -537,17 +537,17 @@ namespace KFdParamBD
         /// g_data_out and g_Txterror receive the outputs of the replayed login.
         /// </summary>
         object g_data_out;
-        string g_valueA;
-        string g_valueB;
+        string g_host;
+        string g_port;
         /// <summary>
         /// Aborts the previous channel, which may be faulted, and replaces com.
         /// </summary>
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string host, string port)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_host = host;
+            g_port = port;
             if (com != null) ((System.ServiceModel.IClientChannel)com).Abort();
-            com = new ServiceWrapper<IKFdParamWCF>(valueA, valueB).Channel;
+            com = new ServiceWrapper<IKFdParamWCF>(host, port).Channel;
         }
 
         private void OnChannelFaulted(object sender, System.EventArgs e)
