@@ -296,11 +296,10 @@ namespace KFdParamBD
             try
             {
                 g_data_in = p_data_in;
+                object[] lObjOut;
                 // Throws if p_data_in is not an object[]. The catch-all then turns this into a
                 // COMException.
-                object[] lObjDatos = ((object[])(p_data_in));
-                object[] lObjOut;
-                int liRes = com.ProgramLogin(lObjDatos, out lObjOut, out p_txtError);
+                int liRes = com.ProgramLogin((object[])p_data_in, out lObjOut, out p_txtError);
                 p_data_out = lObjOut;
                 return liRes;
             }
@@ -419,9 +418,8 @@ namespace KFdParamBD
         {
             try
             {
-                object[] lArPro = ((object[])(pArrPrograma));
                 object[] lArObJOut;
-                com.BuscarPathProgramaArreglo(lArPro, pStParams, pStTipUsua, pStCodUsua, out lArObJOut);
+                com.BuscarPathProgramaArreglo((object[])pArrPrograma, pStParams, pStTipUsua, pStCodUsua, out lArObJOut);
                 pDataOUT = lArObJOut;
             }
             catch (System.ServiceModel.FaultException ex)
@@ -447,9 +445,7 @@ namespace KFdParamBD
         {
             try
             {
-                object[] lODat = ((object[])(pDataIN));
-                int liRes = com.GenerarRMT(lODat);
-                return liRes;
+                return com.GenerarRMT((object[])pDataIN);
             }
             catch (System.ServiceModel.FaultException ex)
             {
@@ -473,8 +469,7 @@ namespace KFdParamBD
         {
             try
             {
-                object[] lODatIn = ((object[])(pDataIN));
-                com.AsignaEmpresa(lODatIn);
+                com.AsignaEmpresa((object[])pDataIN);
             }
             catch (System.ServiceModel.FaultException ex)
             {
@@ -502,9 +497,8 @@ namespace KFdParamBD
         {
             try
             {
-                object[] lODatIn = ((object[])(pDataIN));
                 object[] lODatOut;
-                int liRes = com.EjecutarSQL(lODatIn, out lODatOut, out pStError);
+                int liRes = com.EjecutarSQL((object[])pDataIN, out lODatOut, out pStError);
                 pDataOUT = lODatOut;
                 return liRes;
             }
